@@ -70,16 +70,16 @@ namespace VellaDor
                 int intsub = 0;
                 strPath = AppDomain.CurrentDomain.BaseDirectory;
                 if (strPath.Length > 0)
-                    intsub = strPath.LastIndexOf(@"\");
+                    intsub = strPath.LastIndexOf(Path.DirectorySeparatorChar);
                 strPath = strPath.Substring(0, intsub);
                 if (strPath.Length > 0)
-                    intsub = strPath.LastIndexOf(@"\");
+                    intsub = strPath.LastIndexOf(Path.DirectorySeparatorChar);
                 strPath = strPath.Substring(0, intsub);
                 if (strPath.Length > 0)
-                    intsub = strPath.LastIndexOf(@"\");
+                    intsub = strPath.LastIndexOf(Path.DirectorySeparatorChar);
                 strPath = strPath.Substring(0, intsub);
 
-                strFilePath = strPath + @"\MQAPILog\VOA\" + DateTime.Now.Date.ToLongDateString() + ".txt";
+                strFilePath = Path.Combine(strPath, "MQAPILog", "VOA", DateTime.Now.Date.ToLongDateString() + ".txt");
                 if (File.Exists(strFilePath))
                 {
                     strMaxNumber = getFileLastLine(strFilePath);
@@ -96,7 +96,7 @@ namespace VellaDor
                 SendAPI = MQAPIOB.Create(strPath);
                 try
                 {
-                    String config = strPath + @"\conf\dc-client.properties";
+                    String config = Path.Combine(strPath, "conf", "dc-client.properties");
                     FileProperties properties = new FileProperties(config);
                     if (properties.ContainsKey("Service.HeartBeat"))
                     {
