@@ -17,8 +17,8 @@ namespace VellaDor
         static string strPath = "";
         static string strMaxNumber = "";
         static string strFilePath = "";
-        static double doval_HeartBeat = 0;
-        static double dogval_MaxNumberTime = 0;
+        static double doval_HeartBeat = 3000;
+        static double dogval_MaxNumberTime = 5000;
         static string strSystemName = "";
 
         static void Main(string[] args)
@@ -133,6 +133,7 @@ namespace VellaDor
 
         private static void OnTimedMaxNumber(object source, ElapsedEventArgs e)
         {
+            strFilePath = Path.Combine(strPath, "MQAPILog", "VOA", DateTime.Now.Date.ToLongDateString() + ".txt");
             if (File.Exists(strFilePath))
             {
                 strMaxNumber = getFileLastLine(strFilePath);
