@@ -18,7 +18,7 @@ namespace VellaDor
         static string strMaxNumber = "";
         static string strFilePath = "";
         static double doval_HeartBeat = 3000;
-        static double dogval_MaxNumberTime = 5000;
+        static double doval_MaxNumberTime = 5000;
         static string strSystemName = "";
 
         static void Main(string[] args)
@@ -28,7 +28,7 @@ namespace VellaDor
             aTimerhb = new System.Timers.Timer(doval_HeartBeat);
             aTimerhb.Enabled = true;
             aTimerhb.Elapsed += new System.Timers.ElapsedEventHandler(OnTimedHeartBeat);
-            aTimermn = new System.Timers.Timer(dogval_MaxNumberTime);
+            aTimermn = new System.Timers.Timer(doval_MaxNumberTime);
             aTimermn.Enabled = true;
             aTimermn.Elapsed += new System.Timers.ElapsedEventHandler(OnTimedMaxNumber); 
             Console.ReadLine();
@@ -104,7 +104,7 @@ namespace VellaDor
                     }
                     if (properties.ContainsKey("Service.MaxNumberTime"))
                     {
-                        dogval_MaxNumberTime = Double.Parse((String)properties["Service.MaxNumberTime"]);
+                        doval_MaxNumberTime = Double.Parse((String)properties["Service.MaxNumberTime"]);
                     }
                     if (properties.ContainsKey("Service.NodeName"))
                     {
