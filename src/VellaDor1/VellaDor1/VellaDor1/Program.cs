@@ -40,13 +40,13 @@ namespace VellaDor
             FileStream fs = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite );
             try 
             {
-                using (StreamReader n = new StreamReader(fs))
+                using (StreamReader sr = new StreamReader(fs))
                 {
                     string strLine = string.Empty;
 
-                    while (!n.EndOfStream)
+                    while (!sr.EndOfStream)
                     {
-                        strLine = n.ReadLine();
+                        strLine = sr.ReadLine();
                     }
 
                     strresult = strLine;
